@@ -4,7 +4,7 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using System.Web;
-using MyCommon;
+using pelreria.MyCommon;
 
 using Newtonsoft.Json;
 using pelreria;
@@ -17,12 +17,19 @@ namespace WhowatchLib
 		public static string GetDefaultIconUrl => "https://whowatch.tv/image/commons/icon_prof_default.png";
 
 		/// <summary>
+		/// Every API URL starts here. The default is the environment variable WHOWATCH_API_URL when
+		/// it is set, else the service's own host.
+		/// </summary>
+		public static string ApiBaseUrl { get; set; }
+			= Environment.GetEnvironmentVariable("WHOWATCH_API_URL") ?? "https://api.whowatch.tv";
+
+		/// <summary>
 		/// Fetches the profile for user_path with the caller's cookies. The query string is part of
 		/// the URL, so no separate data list is passed.
 		/// </summary>
 		public static async Task<UserProfile> GetProfile(IDataSource dataSource, string user_path, CookieContainer cc)
 		{
-			var url = $"https://api.whowatch.tv/users/{user_path}/profile?polling=true";
+			var url = $"{ApiBaseUrl}/users/{user_path}/profile?polling=true";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -43,7 +50,7 @@ namespace WhowatchLib
 		{
 			// The same URL is used by PostTelop. Here it is read with a GET, and there it is
 			// written with a POST.
-			var url = $"https://api.whowatch.tv/lives/{live_id}";
+			var url = $"{ApiBaseUrl}/lives/{live_id}";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json,*/*"),
@@ -88,7 +95,7 @@ namespace WhowatchLib
 		/// </summary>
 		public static async Task<PlayItems2Result> GetPlayItems2(IDataSource dataSource, string live_id)
 		{
-			var url = $"https://api.whowatch.tv/lives/{live_id}/playitems2";
+			var url = $"{ApiBaseUrl}/lives/{live_id}/playitems2";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -103,7 +110,7 @@ namespace WhowatchLib
 
 		public static async Task<PlayItems3Result> GetPlayItems3(IDataSource dataSource, string live_id)
 		{
-			var url = $"https://api.whowatch.tv/lives/{live_id}/playitems3";
+			var url = $"{ApiBaseUrl}/lives/{live_id}/playitems3";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -123,7 +130,7 @@ namespace WhowatchLib
 		/// </summary>
 		public static async Task<playitem[]> GetPlayItems(IDataSource dataSource)
 		{
-			var url = $"https://api.whowatch.tv/playitems";
+			var url = $"{ApiBaseUrl}/playitems";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -139,7 +146,7 @@ namespace WhowatchLib
 		public static async Task<Play> GetPlay(IDataSource dataSource, string live_id, CookieContainer cc)
 		{
 			// The referer query value is already percent-encoded. Do not encode it a second time.
-			var url = $"https://api.whowatch.tv/lives/{live_id}/play?referer=https:%2F%2Fwhowatch.tv%2F";
+			var url = $"{ApiBaseUrl}/lives/{live_id}/play?referer=https:%2F%2Fwhowatch.tv%2F";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -154,7 +161,7 @@ namespace WhowatchLib
 
 		public static async Task<Me> GetMe(IDataSource dataSource, CookieContainer cc)
 		{
-			var url = $"https://api.whowatch.tv/users/me";
+			var url = $"{ApiBaseUrl}/users/me";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -173,7 +180,7 @@ namespace WhowatchLib
 		/// </summary>
 		public static async Task<RootObject> PostComment(IDataSource dataSource, string live_id, long last_updated_at, string comment, CookieContainer cc)
 		{
-			var url = $"https://api.whowatch.tv/lives/{live_id}/comments";
+			var url = $"{ApiBaseUrl}/lives/{live_id}/comments";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),
@@ -195,7 +202,7 @@ namespace WhowatchLib
 		/// </summary>
 		public static async Task<Live> PostTelop(IDataSource dataSource, string live_id, string comment, CookieContainer cc)
 		{
-			var url = $"https://api.whowatch.tv/lives/{live_id}";
+			var url = $"{ApiBaseUrl}/lives/{live_id}";
 			var headers = new List<KeyValuePair<string, string>>{
 				new KeyValuePair<string, string>("Referer", "https://whowatch.tv/"),
 				new KeyValuePair<string, string>("Accept", "application/json"),

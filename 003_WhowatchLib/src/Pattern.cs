@@ -112,6 +112,6 @@ namespace WhowatchLib
 		/// <summary>
 		/// PlayItems3ResultにlIveSentItemsが分離される前は、ライブの投げ銭情報元がPlayItems2Resultだった。
 		/// </summary>
-		public List<LiveSentItem> live_sent_items { get; set; }
+		public List<LiveSentItem3> live_sent_items { get; set; }
 	}
 }

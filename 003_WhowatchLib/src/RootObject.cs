@@ -44,6 +44,6 @@ namespace WhowatchLib
 		/// <summary>
 		/// 投げ銭の情報
 		/// </summary>
-		public List<LiveSentItem> live_sent_items { get; set; }
+		public List<LiveSentItem3> live_sent_items { get; set; }
 	}
 }

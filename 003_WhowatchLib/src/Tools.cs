@@ -1,4 +1,4 @@
-using MyCommon;
+using pelreria.MyCommon;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -50,6 +50,17 @@ namespace WhowatchLib
 			}
 			// An unknown ID gives an empty string, not an exception.
 			return string.Empty;
+		}
+
+		/// <summary>
+		/// The http and https URLs in the text, in order; empty when there are none.
+		/// </summary>
+		public static List<string> ExtractUrl(string text)
+		{
+			return Regex.Matches(text, @"https?://[-_.!~*'()a-zA-Z0-9;/?:@&=+$,%#]+")
+				.Cast<Match>()
+				.Select(m => m.Value)
+				.ToList();
 		}
 
 		internal static T Deserialize<T>(string str)
