@@ -54,6 +54,14 @@ namespace WhowatchCommentViewer
 
     }
 
+    /// <summary>
+    /// Asks the options window to open the font selector.
+    /// </summary>
+    class ShowFontSelectorViewOkMessage : MessageBase
+    {
+
+    }
+
     class ShowErrorMessage : MessageBase
     {
         /// <summary>

@@ -552,6 +552,9 @@ namespace WhowatchCommentViewer.ViewModel
                     case "IsOutlineText":
                         this.RaisePropertyChanged("IsOutlineText");
                         break;
+                    case "IsEllipseThumbnail":
+                        this.RaisePropertyChanged("IsEllipseThumbnail");
+                        break;
                     case "CommentOutlineTextThickness":
                         this.RaisePropertyChanged("CommentOutlineTextThickness");
                         break;
