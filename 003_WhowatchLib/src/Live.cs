@@ -27,10 +27,6 @@ namespace WhowatchLib
 		/// <summary>
 		/// 配信の状態
 		/// </summary>
-		public LiveStatus LiveStatus
-		{
-			get => LiveStatus.FromString(_live_status);
-			set => _live_status = value.ToString();
-		}
+		public LiveStatus LiveStatus => LiveStatus.FromString(_live_status);
 	}
 }
