@@ -48,7 +48,7 @@ namespace WhowatchLib
 		/// <summary>
 		/// Set when the comment came with a gift. Tools.GetItemName maps this ID to a name.
 		/// </summary>
-		public int? play_item_pattern_id { get; set; }
+		public long? play_item_pattern_id { get; set; }
 
 
 		[JsonProperty("is_silent_comment")]

@@ -27,7 +27,7 @@ namespace WhowatchLib
 		//
 		// プロパティ
 		//
-		public int play_item_pattern_id { get; set; }
+		public long play_item_pattern_id { get; set; }
 		/// <summary>
 		/// item_quantity is the number of items sent per use of this pattern.
 		/// </summary>
@@ -75,12 +75,12 @@ namespace WhowatchLib
 		/// <summary>
 		/// 商品ID
 		/// </summary>
-		public int play_item_id { get; set; }
+		public long play_item_id { get; set; }
 
 		/// <summary>
 		/// 商品パターンID
 		/// </summary>
-		public int play_item_payment_product_id { get; set; }
+		public long play_item_payment_product_id { get; set; }
 
 		/// <summary>
 		/// 保有数

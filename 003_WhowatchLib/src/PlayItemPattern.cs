@@ -29,7 +29,7 @@ namespace WhowatchLib
 		//
 		// プロパティ
 		//
-		public int id { get; set; }
+		public long id { get; set; }
 
 		/// <summary>
 		/// 投げ銭の名前（リスト表示したり、ハートを見せるときの名前にあたる）
@@ -105,7 +105,7 @@ namespace WhowatchLib
 		//
 		// プロパティ
 		//
-		public int id { get; set; }
+		public long id { get; set; }
 		public string name { get; set; }
 		public string description { get; set; }
 		public double item_value { get; set; }

@@ -12,9 +12,9 @@ namespace WhowatchLib
 	{
 		static readonly object lockObj = new object();
 
-		private static Dictionary<int, string> _itemNameDict;
+		private static Dictionary<long, string> _itemNameDict;
 
-		public static async Task<string> GetItemName(IDataSource dataSource, int play_item_pattern_id)
+		public static async Task<string> GetItemName(IDataSource dataSource, long play_item_pattern_id)
 		{
 			// The first callers may all fetch the catalogue. Only the first to take the lock
 			// builds the cache.
@@ -29,14 +29,23 @@ namespace WhowatchLib
 					{
 						var dict = playitems.Select(item => item.play_item_pattern)
 										.SelectMany(i => i)
-										.Select(each => new KeyValuePair<int, string>(each.id, each.name));
+										.Select(each => new KeyValuePair<long, string>(each.id, each.name));
 
-						_itemNameDict = new Dictionary<int, string>();
-						foreach (var each in dict)
+						var itemNameDict = new Dictionary<long, string>();
+						try
 						{
-							// A repeated pattern id in the catalogue throws ArgumentException, and
-							// then the cache stays partly filled.
-							_itemNameDict.Add(each.Key, each.Value);
+							foreach (var each in dict)
+							{
+								// A repeated pattern id in the catalogue throws ArgumentException, and
+								// then the cache stays partly filled.
+								itemNameDict.Add(each.Key, each.Value);
+							}
+						}
+						finally
+						{
+							// Published only after the loop, so a caller that skips the lock never
+							// reads a dictionary that is still being filled.
+							_itemNameDict = itemNameDict;
 						}
 					}
 				}

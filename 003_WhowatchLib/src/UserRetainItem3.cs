@@ -14,7 +14,7 @@ namespace WhowatchLib
 		/// <summary>
 		/// プレイアイテム（投げ銭）のパターンID
 		/// </summary>
-		public int play_item_pattern_id { get; set; }
+		public long play_item_pattern_id { get; set; }
 
 		/// <summary>
 		/// プレイアイテム（投げ銭）の保有数
@@ -100,12 +100,12 @@ namespace WhowatchLib
 		/// <summary>
 		/// 商品ID
 		/// </summary>
-		public int play_item_id { get; set; }
+		public long play_item_id { get; set; }
 
 		/// <summary>
 		/// 商品パターンID
 		/// </summary>
-		public int play_item_payment_product_id { get; set; }
+		public long play_item_payment_product_id { get; set; }
 
 		/// <summary>
 		/// 保有数

@@ -166,10 +166,10 @@ namespace WhowatchApi
             {
                 var sent = live["comments"]
                     .Where(c => c["play_item_pattern_id"] != null && c["play_item_pattern_id"].Type != JTokenType.Null)
-                    .GroupBy(c => (int)c["play_item_pattern_id"])
+                    .GroupBy(c => (long)c["play_item_pattern_id"])
                     .Select(g =>
                     {
-                        var pattern = _data["playitems"].SelectMany(i => i["play_item_pattern"]).FirstOrDefault(p => (int)p["id"] == g.Key);
+                        var pattern = _data["playitems"].SelectMany(i => i["play_item_pattern"]).FirstOrDefault(p => (long)p["id"] == g.Key);
                         return new JObject
                         {
                             ["name"] = pattern?["name"],

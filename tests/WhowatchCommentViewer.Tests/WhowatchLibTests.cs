@@ -66,14 +66,23 @@ namespace WhowatchCommentViewer.Tests
             {
                 Assert.Equal(new[] { "ハート:2", "花束:1" }, sent.Select(i => i.name + ":" + i.count));
             }
+
+            // A signed-in user's retained items carry 17-digit ids, as in the API's example.
+            var retained = JsonConvert.DeserializeObject<PlayItems3Result>(@"{""user_retain_items"": [{""play_item_id"": 84115344385220623,
+                ""play_item_payment_product_id"": 84115344385220590, ""count"": 100,
+                ""patterns"": [{""play_item_pattern_id"": 84115344385220590, ""item_quantity"": 1, ""name"": ""ビットきゅん""}]}]}").user_retain_items[0];
+            Assert.Equal(84115344385220623, retained.play_item_id);
+            Assert.Equal(84115344385220590, retained.play_item_payment_product_id);
+            Assert.Equal(84115344385220590, retained.patterns[0].play_item_pattern_id);
         }
 
         [Fact]
         public async Task ItemNameComesFromTheCatalogue()
         {
             var catalogue = await API.GetPlayItems(server);
-            Assert.Equal(new[] { 101, 102, 201 }, catalogue.SelectMany(i => i.play_item_pattern).Select(p => p.id));
+            Assert.Equal(new[] { 101, 102, 84115344385220590 }, catalogue.SelectMany(i => i.play_item_pattern).Select(p => p.id));
             Assert.Equal("ハート10個", await Tools.GetItemName(server, 102));
+            Assert.Equal("花束", await Tools.GetItemName(server, 84115344385220590));
             Assert.Equal("", await Tools.GetItemName(server, 999));
         }
 

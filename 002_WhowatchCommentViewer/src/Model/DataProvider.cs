@@ -10,7 +10,7 @@ namespace WhowatchCommentViewer.Model
     public interface IDataProvider
     {
         Task<RootObject> GetComments(string liveId, long lastUpdatedAt);
-        Task<string> GetItemName(int id);
+        Task<string> GetItemName(long id);
     }
 
     public class DataProvider : IDataProvider
@@ -28,7 +28,7 @@ namespace WhowatchCommentViewer.Model
             return API.GetComments(_dataSource, liveId, lastUpdatedAt, _cookieContainer);
         }
 
-        public Task<string> GetItemName(int id)
+        public Task<string> GetItemName(long id)
         {
             return Tools.GetItemName(_dataSource, id);
         }
