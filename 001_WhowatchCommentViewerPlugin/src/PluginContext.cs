@@ -17,6 +17,7 @@ namespace WhowatchCommentViewer.Plugin {
         }
 
         public PluginContext(AppDomain appDomain, Assembly pluginAssembly, PluginBase plugin) {
+            Location = pluginAssembly.Location;
             _pluginProxy = new PluginProxy(plugin);
         }
 

@@ -36,5 +36,12 @@ namespace WhowatchCommentViewer.Plugin {
         public override void OnCommentReceived(CommentData data) {
             _plugin.OnCommentReceived(data);
         }
+
+        protected override void Dispose(bool disposing) {
+            if(disposing) {
+                _plugin.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

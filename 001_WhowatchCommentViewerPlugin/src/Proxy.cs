@@ -171,7 +171,7 @@ namespace WhowatchCommentViewer.Plugin {
         }
 
         public List<PluginContext> GetPlugin(byte[] rawAssembly, byte[] rawSymbolStore) {
-            Assembly ass = Assembly.Load(rawAssembly);
+            Assembly ass = Assembly.Load(rawAssembly, rawSymbolStore);
             return GetPlugin(ass);
         }
 

@@ -54,6 +54,24 @@ namespace WhowatchCommentViewer.Tests
             Assert.Equal(new[] { "なまえ\tBY_PUBLIC\tこんにちは CommentLog", "なまえ\tBY_PUBLIC\tこんにちは CommentLog" }, File.ReadAllLines(log));
         }
 
+        public class ReleasingPlugin : SamplePlugin.CommentLogPlugin
+        {
+            public static bool Released;
+            protected override void Dispose(bool disposing)
+            {
+                Released = disposing;
+                base.Dispose(disposing);
+            }
+        }
+
+        [Fact]
+        public void DisposingAContextReleasesItsPlugin()
+        {
+            var type = typeof(ReleasingPlugin);
+            new Proxy().CreatePlugin(AppDomain.CurrentDomain, type.Assembly, type).Dispose();
+            Assert.True(ReleasingPlugin.Released);
+        }
+
         [Fact]
         public void ZipDomainResolvesAssembliesFromTheArchive()
         {
