@@ -507,10 +507,10 @@ namespace WhowatchCommentViewer.ViewModel
                 int mm = postElapsed.Hours * 60 + postElapsed.Minutes;
                 int ss = postElapsed.Seconds;
                 // Only the seconds part is tested for a negative span; e.g. -65 s gives Minutes -1
-                // and Seconds -5, so mm already carries its own minus sign.
+                // and Seconds -5, so the sign is written once before both absolute values.
                 if (postElapsed.Seconds < 0)
                 {
-                    _postElapsed = string.Format("-{0}:{1:00}", mm, Math.Abs(ss));
+                    _postElapsed = string.Format("-{0}:{1:00}", Math.Abs(mm), Math.Abs(ss));
                 }
                 else
                 {
@@ -565,12 +565,15 @@ namespace WhowatchCommentViewer.ViewModel
                         this.RaisePropertyChanged("CommentOutlineFillColor");
                         break;
                     // Item and info colour changes raise the same Background and Foreground as the
-                    // normal colours, because one getter picks among them.
+                    // normal colours, because one getter picks among them. Item comments also draw
+                    // their outline in the item foreground colour.
                     case "ItemCommentBackColor":
                         this.RaisePropertyChanged("Background");
                         break;
                     case "ItemCommentForeColor":
                         this.RaisePropertyChanged("Foreground");
+                        this.RaisePropertyChanged("CommentOutlineStrokeColor");
+                        this.RaisePropertyChanged("CommentOutlineFillColor");
                         break;
                     case "InfoCommentBackColor":
                         this.RaisePropertyChanged("Background");
