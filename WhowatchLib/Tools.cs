@@ -27,14 +27,14 @@ namespace WhowatchLib
 					// never rebuilt.
 					if (_itemNameDict == null)
 					{
-						var dict = playitems.Select(item => item.play_item_pattern)
+						var patternNames = playitems.Select(item => item.play_item_pattern)
 										.SelectMany(i => i)
 										.Select(each => new KeyValuePair<long, string>(each.id, each.name));
 
 						var itemNameDict = new Dictionary<long, string>();
 						try
 						{
-							foreach (var each in dict)
+							foreach (var each in patternNames)
 							{
 								// A repeated pattern id in the catalogue throws ArgumentException, and
 								// then the cache stays partly filled.
