@@ -101,8 +101,7 @@ namespace WhowatchCommentViewer
             options = Options.Load();
             var mainViewModel = new ViewModel.MainViewModel(dataProvider, options, pluginManager.ProxyList);
 
-            var d = App.Current.Resources;
-            var locator = d["Locator"] as ViewModel.ViewModelLocator;
+            var locator = App.Current.Resources["Locator"] as ViewModel.ViewModelLocator;
             // The locator is declared in App.xaml resources, so it already exists when startup
             // runs.
             locator.Main = mainViewModel;

@@ -33,14 +33,12 @@ namespace WhowatchCommentViewer.View
             // level and the options window stays open.
             Messenger.Default.Register<ShowFontSelectorViewOkMessage>(this, _ =>
             {
-                FontSelectorView v = null;
                 try
                 {
-                    v = new pelreria.WpfCommon.FontSelectorView();
-                    var rDic = Application.Current.Resources;
+                    var v = new FontSelectorView();
                     // Relies on a "Locator" entry in application resources; if it is missing, the
                     // cast yields null and the next line throws into the catch below.
-                    ViewModel.ViewModelLocator locator = rDic["Locator"] as ViewModel.ViewModelLocator;
+                    var locator = Application.Current.Resources["Locator"] as ViewModel.ViewModelLocator;
                     v.DataContext = locator.Font;
 
                     var p = Tools.GetShowPos(Tools.GetMousePos(), v);
@@ -54,13 +52,6 @@ namespace WhowatchCommentViewer.View
                 catch (Exception e)
                 {
                     ExceptionLogger.Logging(LogLevel.Info, e);
-                }
-                finally
-                {
-                    if (v != null)
-                    {
-                        v = null;
-                    }
                 }
             });
         }

@@ -270,7 +270,6 @@ namespace WhowatchCommentViewer.ViewModel
             }
 
             byte[] bytes = null;
-            BitmapImage bitmap;
             try
             {
                 // The download runs on a pool thread; ConfigureAwait(false) means the bitmap code
@@ -291,7 +290,7 @@ namespace WhowatchCommentViewer.ViewModel
 
             // A failed download was logged above and leaves the thumbnail unset.
             if (bytes == null) return;
-            bitmap = new BitmapImage();
+            var bitmap = new BitmapImage();
             try
             {
                 bitmap.BeginInit();
@@ -602,19 +601,16 @@ namespace WhowatchCommentViewer.ViewModel
 
         private string GetTextSummary(string text)
         {
-            string result = string.Empty;
             // Ten characters or fewer are kept whole; longer text becomes its first 10 characters
             // plus "...". A null Message throws here.
             if (text.Length <= 10)
             {
-                result = text;
+                return text;
             }
             else
             {
-                result = text.Substring(0, 10) + "...";
+                return text.Substring(0, 10) + "...";
             }
-
-            return result;
         }
     }
 }
