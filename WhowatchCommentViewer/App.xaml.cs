@@ -14,7 +14,7 @@ namespace WhowatchCommentViewer
         Options options;
         PluginManager pluginManager;
 
-        protected override void OnStartup(System.Windows.StartupEventArgs e)
+        protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
 

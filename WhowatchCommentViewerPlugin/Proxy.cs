@@ -113,7 +113,7 @@ namespace WhowatchCommentViewer.Plugin {
         }
 
         private Assembly AppDomain_AssemblyResolve(object sender, ResolveEventArgs args) {
-            var assName = new System.Reflection.AssemblyName(args.Name);
+            var assName = new AssemblyName(args.Name);
             var name = assName.Name;
             //resourcesバグ回避
             if(name.EndsWith(".resources")){
@@ -129,7 +129,7 @@ namespace WhowatchCommentViewer.Plugin {
                     return null;
                 }
             } else {
-                if(System.IO.File.Exists(dllName)) {
+                if(File.Exists(dllName)) {
                     return Assembly.LoadFrom(dllName);
                 } else {
                     // dll must be in appdomain base path
@@ -178,7 +178,7 @@ namespace WhowatchCommentViewer.Plugin {
         public PluginContext CreatePlugin(AppDomain domain, Assembly assembly, Type type) {
             // The cast yields null for a type that is not a PluginBase, and GetPlugin then skips
             // it.
-            PluginBase plugin = System.Activator.CreateInstance(type) as PluginBase;
+            PluginBase plugin = Activator.CreateInstance(type) as PluginBase;
             if(plugin != null) {
                 return new PluginContext(domain, assembly, plugin);
             }
